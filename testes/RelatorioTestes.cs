@@ -54,7 +54,8 @@ namespace FrameworkMVC.Testes
             RepoParametro.Sessao = "exemplo";
             RepoParametro.AtualizarFromWebApi();
             RepoParametro.ParametroArquivo.DataSet[1].Sql = "SELEC 1";
-            Assert.Throws<SqlException>(() => ServiceDataset.ConfiguraDataSetComum(new SqlConnection(RepoParametro.ParametroArquivo.Conexao)));
+            var erro = Assert.Throws<SqlException>(() => ServiceDataset.ConfiguraDataSetComum(new SqlConnection(RepoParametro.ParametroArquivo.Conexao)));
+            Assert.Contains("SELEC", erro.Message);
         }
     }
 }
