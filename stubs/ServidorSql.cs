@@ -50,7 +50,6 @@ namespace FrameworkMVC.Stubs
                     while ((cabecalho[1] & 1) == 0);
 
                     var resposta = new BinaryWriter(new MemoryStream());
-                    var dados = mensagem.ToArray();
                     if (cabecalho[0] == 0x12)
                         resposta.Write(new byte[] { 1, 0, 6, 0, 1, 0xFF, 2 });
                     else if (cabecalho[0] == 0x10)
@@ -62,13 +61,14 @@ namespace FrameworkMVC.Stubs
                     }
                     else if (cabecalho[0] == 0x01)
                     {
-                        int cabecalhos = BitConverter.ToInt32(dados);
-                        Executar(resposta, conexao, Encoding.Unicode.GetString(dados, cabecalhos, dados.Length - cabecalhos));
+                        var lote = mensagem.ToArray();
+                        int cabecalhos = BitConverter.ToInt32(lote);
+                        Executar(resposta, conexao, Encoding.Unicode.GetString(lote, cabecalhos, lote.Length - cabecalhos));
                     }
                     else
                         Done(resposta, 0x20, 0, 0);
 
-                    dados = ((MemoryStream)resposta.BaseStream).ToArray();
+                    var dados = ((MemoryStream)resposta.BaseStream).ToArray();
                     for (int inicio = 0, tamanho; inicio < dados.Length; inicio += tamanho)
                     {
                         tamanho = Math.Min(4088, dados.Length - inicio);
