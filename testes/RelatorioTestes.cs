@@ -36,6 +36,10 @@ namespace FrameworkMVC.Testes
             var vendas = tabelas["Cliente"].Rows[0].GetChildRows("Cliente#Venda");
             Assert.Equal(new[] { 10.5, 4.25 }, vendas.Select(venda => (double)venda["Valor"]));
             Assert.Equal(Convert.FromBase64String(RepoParametro.ParametroArquivo.Imagens[0].Imagem64), tabelas["ConfiguracaoRelatorio"].Rows[0]["Logotipo"]);
+
+            RepoParametro.ParametroArquivo.Imagens = null;
+            ServiceDataset.ConfiguraDataSetComum(new SqlConnection(RepoParametro.ParametroArquivo.Conexao));
+            Assert.Single(DatasetRelatorio.DsRelatorio.Tables["ConfiguracaoRelatorio"].Columns);
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace FrameworkMVC.Relatorios.Services
                 DatasetRelatorio.DataAdapterRelatorio.Fill(DatasetRelatorio.DsRelatorio, selectComand.Nome);
                 if (selectComand.Nome == "ConfiguracaoRelatorio")
                 {
-                   foreach (var imagemComand in RepoParametro.ParametroArquivo.Imagens)
+                   foreach (var imagemComand in RepoParametro.ParametroArquivo.Imagens ?? new List<Models.ImagemRelatorio>())
                    {
                        // Image names must be unique or Columns.Add throws, and the query must
                        // return at least one row for Rows[0].
