@@ -35,8 +35,8 @@ namespace FrameworkMVC.Relatorios.Repositorio
 
             if (response != null)
             {
-                Stream dataStream = response.GetResponseStream();
-                StreamReader reader = new StreamReader(dataStream, Encoding.UTF8);
+                using Stream dataStream = response.GetResponseStream();
+                using StreamReader reader = new StreamReader(dataStream, Encoding.UTF8);
                 string responseFromServerJson = reader.ReadToEnd();
                 ParametrosLayoutRelatorio responseObject = JsonConvert.DeserializeObject<ParametrosLayoutRelatorio>(responseFromServerJson);
                 ParametroArquivo = responseObject;
