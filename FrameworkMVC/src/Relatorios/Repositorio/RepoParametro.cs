@@ -38,8 +38,7 @@ namespace FrameworkMVC.Relatorios.Repositorio
                 using Stream dataStream = response.GetResponseStream();
                 using StreamReader reader = new StreamReader(dataStream, Encoding.UTF8);
                 string responseFromServerJson = reader.ReadToEnd();
-                ParametrosLayoutRelatorio responseObject = JsonConvert.DeserializeObject<ParametrosLayoutRelatorio>(responseFromServerJson);
-                ParametroArquivo = responseObject;
+                ParametroArquivo = JsonConvert.DeserializeObject<ParametrosLayoutRelatorio>(responseFromServerJson);
             }
 
 
